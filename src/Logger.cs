@@ -1,0 +1,137 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+using System.Threading;
+
+
+/// <summary>
+/// Queues lines and appends them to a file named yyyy-MM-dd.log by local date. It writes when 10
+/// lines are queued, or when a new line arrives more than 5 seconds after the last write.
+/// </summary>
+public class Logger
+{
+    private readonly string logFolderPath;
+    private readonly object lockObject = new object();
+    private readonly Queue<string> messageQueue = new Queue<string>();
+    private const int maxMessagesInQueue = 10;
+    private const int timeoutMilliseconds = 5000; // 5 секунд
+    private DateTime lastEnqueueTime = DateTime.UtcNow;
+
+    /// <summary>
+    /// Конструктор логгера, в котором указывается путь к папке, в которой будут сохраняться логи.
+    /// Если путь не указан, то по умолчанию будет использоваться путь к корневой папке программы.
+    /// </summary>
+    /// <param name="logFolderPath">Путь к папке, в которой будут сохраняться логи. Если не указан, то будет использоваться путь по умолчанию.</param>
+    public Logger(string logFolderPath = null)
+    {
+        // Если путь не указан, используется путь по умолчанию
+        if (string.IsNullOrEmpty(logFolderPath))
+        {
+            // Создаем папку для логов, если ее нет
+            logFolderPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log");
+            // Only the default folder is created. A folder passed in must already exist, or
+            // writing to it throws.
+            Directory.CreateDirectory(logFolderPath);
+        }
+
+        this.logFolderPath = logFolderPath;
+
+        // Запуск фонового потока для записи логов
+        Thread fileWriterThread = new Thread(WriteLogMessages);
+        // A background thread does not keep the process alive at exit.
+        fileWriterThread.IsBackground = true;
+        // The thread runs WriteLogMessages once and then ends. Later writes run on the thread that
+        // calls Log.
+        fileWriterThread.Start();
+    }
+
+    /// <summary>
+    /// Записывает информационное сообщение в лог-файл с указанным уровнем "Info".
+    /// </summary>
+    /// <param name="message">Сообщение, которое необходимо записать в лог.</param>
+    public void Info(string message)
+    {
+        Log("Info", message);
+    }
+
+    /// <summary>
+    /// Ф-я записывает сообщение об ошибке в лог.
+    /// </summary>
+    /// <param name="message">Сообщение об ошибке, которое необходимо записать.</param>
+    public void Error(string message)
+    {
+        Log("Error", message);
+    }
+
+    /// <summary>
+    /// Записывает сообщение в лог-файл.
+    /// </summary>
+    /// <param name="message">Сообщение для записи.</param>
+    public void Debug(string message)
+    {
+        Log("Debug", message);
+    }
+
+    /// <summary>
+    /// Записывает сообщение в лог-файл.
+    /// </summary>
+    /// <param name="level">Уровень логирования (например, "Info", "Error", "Debug").</param>
+    /// <param name="message">Сообщение для записи в лог.</param>
+    private void Log(string level, string message)
+    {
+        string logMessage = $"[{level}]|[{DateTime.Now:yyyy-MM-dd HH:mm:ss}]: {message}";
+
+        // WriteLogMessages takes the same lock again, which Monitor allows on the same thread.
+        lock (lockObject)
+        {
+            // Встраиваем сообщение в очередь для записи
+            messageQueue.Enqueue(logMessage);
+
+            // Если в очереди собралось определенное количество сообщений, записываем их сразу
+            if (messageQueue.Count >= maxMessagesInQueue)
+            {
+                WriteLogMessages();
+            }
+            // Если с момента последней записи прошло определенное время, записываем сообщения сразу
+            else if ((DateTime.UtcNow - lastEnqueueTime).TotalMilliseconds > timeoutMilliseconds)
+            {
+                // lastEnqueueTime changes only on a write, so this measures time since the last
+                // write. A partial queue is written only when a later call arrives.
+                WriteLogMessages();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Записывает все сообщения из очереди в лог-файл.
+    /// </summary>
+    private void WriteLogMessages()
+    {
+        // Обновляем время последней записи
+        lastEnqueueTime = DateTime.UtcNow;
+
+        // FileShare.ReadWrite lets other Logger instances append to the same daily file while it
+        // is open.
+        lock (lockObject)
+        {
+            // Если в очереди есть сообщения
+            if (messageQueue.Count > 0)
+            {
+                // Создаем имя файла лога на основе текущей даты
+                string logFileName = $"{DateTime.Now:yyyy-MM-dd}.log";
+
+                // Открываем файл для записи в режиме Append
+                using (FileStream fileStream = File.Open(Path.Combine(logFolderPath, logFileName), FileMode.Append, FileAccess.Write, FileShare.ReadWrite))
+                using (StreamWriter writer = new StreamWriter(fileStream))
+                {
+                    // Извлекаем сообщения из очереди и записываем их в файл
+                    while (messageQueue.Count > 0)
+                    {
+                        string message = messageQueue.Dequeue();
+                        writer.WriteLine(message);
+                    }
+                }
+            }
+        }
+    }
+}
