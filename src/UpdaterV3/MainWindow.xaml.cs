@@ -25,9 +25,9 @@ namespace UpdaterV3
         private readonly VerifyFiles verefyFiles = new VerifyFiles();
         private readonly FileDataCount fileDataCount = new FileDataCount();
         /// <summary>
-        /// This capitalised instance is the one handed to Checker and Updater and cancelled by
-        /// btn_cancel_Click. The lower-case field below is a separate object that only receives
-        /// StartVerification.
+        /// This capitalised instance is the one started by Button_Check and Button_Updater, handed
+        /// to Checker and Updater and cancelled by btn_cancel_Click. The lower-case field below is
+        /// a separate object that nothing uses.
         /// </summary>
         private readonly VerificationControl VerificationControl = new VerificationControl();
         private readonly StageManager stageManager = new StageManager();
@@ -75,6 +75,8 @@ namespace UpdaterV3
                     label_clear_stage_en.Visibility = Visibility.Hidden;
                     checkbox_fullcheck_en.Visibility = Visibility.Visible;
                     checkbox_fullcheck_en.IsEnabled = true;
+                    btn_cancel_ru.Visibility = Visibility.Hidden;
+                    btn_cancel_en.Visibility = Visibility.Hidden;
                     break;
                 case ProgramStage.Fail:
                     btn_check_ru.IsEnabled = true;
@@ -129,6 +131,8 @@ namespace UpdaterV3
                     {
                         File.Delete(versionFilePath);
                     }
+                    btn_cancel_ru.Visibility = Visibility.Hidden;
+                    btn_cancel_en.Visibility = Visibility.Hidden;
                     break;
                 // The check button and full-check box are locked while the version is being
                 // checked, and CheckVersionSeccus unlocks them again.
@@ -163,6 +167,8 @@ namespace UpdaterV3
                     btn_check_en.IsEnabled = false;
                     label_error_ru.Visibility = Visibility.Hidden;
                     label_error_en.Visibility = Visibility.Hidden;
+                    btn_cancel_ru.Visibility = Visibility.Visible;
+                    btn_cancel_en.Visibility = Visibility.Visible;
                     break;
                 // After a successful check, the check button is hidden and the update button takes
                 // its place. The full-check box stays disabled until Start or Fail re-enables it.
@@ -191,6 +197,8 @@ namespace UpdaterV3
                     btn_update_en.IsEnabled = true;
                     label_error_ru.Visibility = Visibility.Hidden;
                     label_error_en.Visibility = Visibility.Hidden;
+                    btn_cancel_ru.Visibility = Visibility.Hidden;
+                    btn_cancel_en.Visibility = Visibility.Hidden;
                     break;
                 case ProgramStage.Update:
                     btn_update_ru.IsEnabled = false;
@@ -205,6 +213,8 @@ namespace UpdaterV3
                     btn_check_en.Visibility = Visibility.Hidden;
                     label_error_ru.Visibility = Visibility.Hidden;
                     label_error_en.Visibility = Visibility.Hidden;
+                    btn_cancel_ru.Visibility = Visibility.Visible;
+                    btn_cancel_en.Visibility = Visibility.Visible;
                     break;
                 case ProgramStage.UpdateSeccus:
                     checkbox_fullcheck_ru.IsEnabled = false;
@@ -251,6 +261,8 @@ namespace UpdaterV3
                     btn_play_ru.Visibility = Visibility.Visible;
                     btn_play_en.IsEnabled = true;
                     btn_play_en.Visibility = Visibility.Visible;
+                    btn_cancel_ru.Visibility = Visibility.Hidden;
+                    btn_cancel_en.Visibility = Visibility.Hidden;
                     break;
                 default:
                     break;
@@ -275,7 +287,7 @@ namespace UpdaterV3
             fileDataFailWrapper.Files.Clear();
             fileDataSeccusWrapper.Files.Clear();
             fileDataWrapper.Files.Clear();
-            verificationControl.StartVerification();
+            VerificationControl.StartVerification();
             update.Checker(logger, fileDataWrapper, fileDataFailWrapper, fileDataSeccusWrapper, fileDownloader,
                             fileHashCalculator, verefyFiles, checkVersion, xmlDataParser, patchFileGetData,
                             fileDataCount, VerificationControl, stageManager);
@@ -286,13 +298,15 @@ namespace UpdaterV3
         /// </summary>
         private void Button_Updater(object sender, RoutedEventArgs e)
         {
-            verificationControl.StartVerification();
+            VerificationControl.StartVerification();
             update.Updater(logger, fileDataFailWrapper, fileDataCount, fileDownloader, VerificationControl, stageManager);
         }
         private void btn_cancel_Click(object sender, RoutedEventArgs e)
         {
-            // This cancels the same instance that Checker and Updater receive.
+            // This cancels the same instance that Checker and Updater receive. Fail halts the
+            // Checker's further stages and the Updater's remaining downloads.
             VerificationControl.CancelVerification();
+            stageManager.SetStage(ProgramStage.Fail);
         }
         private void btn_play_Click(object sender, RoutedEventArgs e)
         {
