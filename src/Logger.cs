@@ -6,7 +6,8 @@ using System.Threading;
 
 /// <summary>
 /// Queues lines and appends them to a file named yyyy-MM-dd.log by local date. It writes when 10
-/// lines are queued, or when a new line arrives more than 5 seconds after the last write.
+/// lines are queued, when a new line arrives more than 5 seconds after the last write, and every 5
+/// seconds on a background thread.
 /// </summary>
 public class Logger
 {
@@ -37,11 +38,18 @@ public class Logger
         this.logFolderPath = logFolderPath;
 
         // Запуск фонового потока для записи логов
-        Thread fileWriterThread = new Thread(WriteLogMessages);
+        Thread fileWriterThread = new Thread(() =>
+        {
+            while (true)
+            {
+                Thread.Sleep(timeoutMilliseconds);
+                WriteLogMessages();
+            }
+        });
         // A background thread does not keep the process alive at exit.
         fileWriterThread.IsBackground = true;
-        // The thread runs WriteLogMessages once and then ends. Later writes run on the thread that
-        // calls Log.
+        // The thread writes the queue every timeoutMilliseconds, so the last lines of a run reach
+        // the file too.
         fileWriterThread.Start();
     }
 
@@ -96,7 +104,7 @@ public class Logger
             else if ((DateTime.UtcNow - lastEnqueueTime).TotalMilliseconds > timeoutMilliseconds)
             {
                 // lastEnqueueTime changes only on a write, so this measures time since the last
-                // write. A partial queue is written only when a later call arrives.
+                // write. The background thread writes a partial queue without a later call.
                 WriteLogMessages();
             }
         }
