@@ -31,10 +31,12 @@ public class UpdateJobTests
         string version = await downloader.DownloadPathFileAsync(Config.FileUrl + Config.VersionFileName, verificationControl, stageManager);
         string xml = await downloader.DownloadPathFileAsync(Config.PathFileUrl, verificationControl, stageManager);
         var files = new XmlDataParser().ParseXml(xml, new FileDataWrapper()).Files;
+        var hasher = new FileHashCalculator();
+        var logger = new Logger();
         var differ = new List<string>();
         foreach (var file in files)
         {
-            string hash = await new FileHashCalculator().CalculateMD5Async(Config.WorkingDirectory + file.FilePath, new Logger());
+            string hash = await hasher.CalculateMD5Async(Config.WorkingDirectory + file.FilePath, logger);
             if (hash != file.MD5)
             {
                 differ.Add(file.FileName);
