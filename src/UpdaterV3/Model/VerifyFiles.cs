@@ -36,8 +36,8 @@ namespace UpdaterV3.Model
                         // total less than All.
                         if (cancellationToken.IsCancellationRequested) return;
 
-                        // With the token passed here, a cancellation before the task starts makes
-                        // this await throw, and the exception surfaces from Task.WhenAll.
+                        // Run without the token: a cancelled file returns at the checks above and
+                        // below, so a cancel never makes Task.WhenAll throw.
                         await Task.Run(async () =>
                         {
                             // Check and CheckedSize count a file when hashing starts, not when it
@@ -97,7 +97,7 @@ namespace UpdaterV3.Model
                                 });
                                 logger.Debug($"VerifyFiles | VerifyAsync | File: {file.FileName} | File Not Found | FAIL");
                             }
-                        }, cancellationToken);
+                        });
                     }
                     finally
                     {
