@@ -60,8 +60,8 @@ namespace UpdaterV3.Controller
                         await verefyFiles.VerifyAsync(fileDataWrapper, fileDataFailWrapper, fileDataSeccusWrapper, fileHashCalculator, logger, fileDataCount, stageManager, verificationControl.GetCancellationToken());
                         logger.Debug($"Checker | Controller | MainController | Проверка Выявила: Соответствующих файлов: {fileDataSeccusWrapper.Files.Count} || Не соответствующих файлов: {fileDataFailWrapper.Files.Count}");
                         // Success needs a nonzero total, every file matching and no failures.
-                        // CheckSeccus needs some failures. Otherwise, for example with an empty
-                        // list or a cancelled run without failures, the stage stays Check.
+                        // CheckSeccus needs some failures. With an empty list the stage stays Check;
+                        // a cancelled run is already Fail (btn_cancel_Click), which both branches leave alone.
                         if (fileDataCount.all != 0 && fileDataCount.all == fileDataCount.seccus && fileDataCount.fail == 0 && stageManager.CurrentStage != ProgramStage.Fail) { stageManager.SetStage(ProgramStage.Success); }
                         else if (fileDataCount.all != 0 && fileDataCount.seccus != fileDataCount.all && fileDataCount.fail != 0 && stageManager.CurrentStage != ProgramStage.Fail) { stageManager.SetStage(ProgramStage.CheckSeccus); }
                     }
