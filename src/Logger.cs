@@ -6,8 +6,8 @@ using System.Threading;
 
 /// <summary>
 /// Queues lines and appends them to a file named yyyy-MM-dd.log by local date. It writes when 10
-/// lines are queued, when a new line arrives more than 5 seconds after the last write, and every 5
-/// seconds on a background thread.
+/// lines are queued, when a new line arrives more than 5 seconds after the last write, every 5
+/// seconds on a background thread, and when the process exits.
 /// </summary>
 public class Logger
 {
@@ -48,9 +48,12 @@ public class Logger
         });
         // A background thread does not keep the process alive at exit.
         fileWriterThread.IsBackground = true;
-        // The thread writes the queue every timeoutMilliseconds, so the last lines of a run reach
-        // the file too.
+        // The thread writes the queue every timeoutMilliseconds, so a partial queue reaches the
+        // file without a later call.
         fileWriterThread.Start();
+        // The background thread stops at exit, so the lines queued since its last write are
+        // written then.
+        AppDomain.CurrentDomain.ProcessExit += (sender, e) => WriteLogMessages();
     }
 
     /// <summary>

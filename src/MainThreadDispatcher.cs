@@ -6,7 +6,9 @@ using System.Threading;
 public class MainThreadDispatcher
 {
     // Создаем контекст синхронизации
-    private static readonly SynchronizationContext _syncContext = new SynchronizationContext();
+    // It is the context of the thread that first uses the class, or the base one when that thread
+    // has none.
+    private static readonly SynchronizationContext _syncContext = SynchronizationContext.Current ?? new SynchronizationContext();
 
     /// <summary>
     /// Posts the specified action to the synchronization context for execution.
@@ -14,8 +16,8 @@ public class MainThreadDispatcher
     /// <param name="action">The action to be executed.</param>
     public static void Dispatch(System.Action action)
     {
-        // The base SynchronizationContext posts to the thread pool, so the action runs later on a
-        // pool thread.
+        // The action runs on the captured context's thread; the base context posts it to the
+        // thread pool.
         _syncContext.Post(_ => action(), null);
     }
 }
