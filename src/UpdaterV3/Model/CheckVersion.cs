@@ -15,10 +15,9 @@ namespace UpdaterV3.Model
         /// </summary>
         public async Task<bool> Check(Logger logger, FileDownloader fileDownloader, VerificationControl downloadControl, StageManager stageManager)
         {
-            // The result is compared with file contents, so it holds the version text itself. Null
-            // means the download failed.
-            var path = await fileDownloader.DownloadPathFileAsync(Config.FileUrl + Config.VersionFileName, downloadControl, stageManager);
-            if (path != null)
+            // Null means the download failed.
+            var serverVersion = await fileDownloader.DownloadPathFileAsync(Config.FileUrl + Config.VersionFileName, downloadControl, stageManager);
+            if (serverVersion != null)
             {
                 if (File.Exists(Config.WorkingDirectory + Config.VersionFileName))
                 {
@@ -26,7 +25,7 @@ namespace UpdaterV3.Model
 
                     // The comparison is ordinal and exact, so a trailing newline or whitespace
                     // difference counts as a mismatch.
-                    if (path != ver)
+                    if (serverVersion != ver)
                     {
                         logger.Debug($"CheckVersion | Check | Локальная версия патча не совпадает с версией на сайте");
                         return false;
