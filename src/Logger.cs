@@ -16,7 +16,7 @@ public class Logger
     private readonly Queue<string> messageQueue = new Queue<string>();
     private const int maxMessagesInQueue = 10;
     private const int timeoutMilliseconds = 5000; // 5 секунд
-    private DateTime lastEnqueueTime = DateTime.UtcNow;
+    private DateTime lastWriteTime = DateTime.UtcNow;
 
     /// <summary>
     /// Конструктор логгера, в котором указывается путь к папке, в которой будут сохраняться логи.
@@ -104,10 +104,9 @@ public class Logger
                 WriteLogMessages();
             }
             // Если с момента последней записи прошло определенное время, записываем сообщения сразу
-            else if ((DateTime.UtcNow - lastEnqueueTime).TotalMilliseconds > timeoutMilliseconds)
+            else if ((DateTime.UtcNow - lastWriteTime).TotalMilliseconds > timeoutMilliseconds)
             {
-                // lastEnqueueTime changes only on a write, so this measures time since the last
-                // write. The background thread writes a partial queue without a later call.
+                // The background thread writes a partial queue without a later call.
                 WriteLogMessages();
             }
         }
@@ -119,7 +118,7 @@ public class Logger
     private void WriteLogMessages()
     {
         // Обновляем время последней записи
-        lastEnqueueTime = DateTime.UtcNow;
+        lastWriteTime = DateTime.UtcNow;
 
         // FileShare.ReadWrite lets other Logger instances append to the same daily file while it
         // is open.
