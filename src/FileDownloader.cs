@@ -133,7 +133,7 @@ public class FileDownloader
         if (stageManager.CurrentStage != ProgramStage.Fail)
         {
             // Установить предел подключения
-            ServicePointManager.DefaultConnectionLimit = 10;
+            ServicePointManager.DefaultConnectionLimit = Config.ConnectLimit;
 
             logger.Debug($"DownloadPathFileAsync | Загрузка файла: {fileUrl}");
 
