@@ -17,8 +17,8 @@ public class FileHashCalculator
         try
         {
             // The stream is opened with useAsync true, so ReadAsync uses asynchronous I/O.
-            using (var md5 = System.Security.Cryptography.MD5.Create())
-            using (var stream = new System.IO.FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read, 4096, true))
+            using (var md5 = MD5.Create())
+            using (var stream = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, true))
             {
                 byte[] buffer = new byte[4096];
                 int bytesRead;

@@ -330,7 +330,7 @@ namespace UpdaterV3
                 string directory = Directory.GetCurrentDirectory();
                 // The launcher exits right after starting the client. It neither waits for the
                 // game nor checks whether it started.
-                Process.Start(new ProcessStartInfo { WorkingDirectory = (directory) + "\\" + lang + "\\", FileName = "l2.exe", UseShellExecute = true });
+                Process.Start(new ProcessStartInfo { WorkingDirectory = directory + "\\" + lang + "\\", FileName = "l2.exe", UseShellExecute = true });
                 Application.Current.Shutdown();
             }
         }

@@ -47,7 +47,7 @@ namespace UpdaterV3.Model
                             {
                                 fileDataCount.Check++;
                                 fileDataCount.CheckFileName = file.FileName;
-                                fileDataCount.CheckedSize += Math.Round((double)file.Size / 1024d / 1024d, 2);
+                                fileDataCount.CheckedSize += Math.Round(file.Size / 1024d / 1024d, 2);
                             });
 
                             // Path.Combine with one argument returns the concatenation unchanged,
