@@ -63,10 +63,10 @@ namespace UpdaterV3.Model
                                 {
                                     if (cancellationToken.IsCancellationRequested) return;
 
-                                    FileDataFail fileDataFails = new(file.FileName, file.FilePath, file.MD5, file.Size, file.WebPath);
+                                    FileDataFail fileDataFail = new(file.FileName, file.FilePath, file.MD5, file.Size, file.WebPath);
                                     mainDispatcher.Invoke(() =>
                                     {
-                                        fileDataFailWrapper.Files.Add(fileDataFails);
+                                        fileDataFailWrapper.Files.Add(fileDataFail);
                                         fileDataCount.Fail++;
                                     });
                                     logger.Debug($"VerifyFiles | VerifyAsync | File: {file.FileName} Local Hash: {hash} Seccus Hash: {file.MD5} | FAIL | File Number ");
@@ -89,10 +89,10 @@ namespace UpdaterV3.Model
                                 if (cancellationToken.IsCancellationRequested) return;
 
                                 // "NotFound" in the hash slot marks a file absent on disk.
-                                FileDataFail fileDataFails = new(file.FileName, file.FilePath, "NotFound", file.Size, file.WebPath);
+                                FileDataFail fileDataFail = new(file.FileName, file.FilePath, "NotFound", file.Size, file.WebPath);
                                 mainDispatcher.Invoke(() =>
                                 {
-                                    fileDataFailWrapper.Files.Add(fileDataFails);
+                                    fileDataFailWrapper.Files.Add(fileDataFail);
                                     fileDataCount.Fail++;
                                 });
                                 logger.Debug($"VerifyFiles | VerifyAsync | File: {file.FileName} | File Not Found | FAIL");
