@@ -12,7 +12,7 @@ namespace UpdaterV3
 {
     public partial class MainWindow : Window, INotifyPropertyChanged
     {
-        private readonly MainController update = new MainController();
+        private readonly MainController mainController = new MainController();
         private readonly Logger logger = new Logger(null);
         private readonly FileDownloader fileDownloader = new FileDownloader();
         private readonly FileDataWrapper fileDataWrapper = new FileDataWrapper();
@@ -288,7 +288,7 @@ namespace UpdaterV3
             fileDataSeccusWrapper.Files.Clear();
             fileDataWrapper.Files.Clear();
             VerificationControl.StartVerification();
-            update.Checker(logger, fileDataWrapper, fileDataFailWrapper, fileDataSeccusWrapper, fileDownloader,
+            mainController.Checker(logger, fileDataWrapper, fileDataFailWrapper, fileDataSeccusWrapper, fileDownloader,
                             fileHashCalculator, verefyFiles, checkVersion, xmlDataParser, patchFileGetData,
                             fileDataCount, VerificationControl, stageManager);
         }
@@ -299,7 +299,7 @@ namespace UpdaterV3
         private void Button_Updater(object sender, RoutedEventArgs e)
         {
             VerificationControl.StartVerification();
-            update.Updater(logger, fileDataFailWrapper, fileDataCount, fileDownloader, VerificationControl, stageManager);
+            mainController.Updater(logger, fileDataFailWrapper, fileDataCount, fileDownloader, VerificationControl, stageManager);
         }
         private void btn_cancel_Click(object sender, RoutedEventArgs e)
         {
