@@ -54,7 +54,7 @@ public class XmlDataParser
                     long size = long.Parse(fileNode.Attributes["size"].Value);
                     string webpath = fileNode.Attributes["webpath"].Value;
 
-                    // Заменяем "/" на "\" в relativePath
+                    // Заменяем "/" на "\" в filePath
                     string correctedPath = filePath.Replace("/", @"\");
 
                     // FilePath is stored with backslashes: "bin/x.dll" becomes "bin\x.dll".
